@@ -1,0 +1,14 @@
+using System.Windows;
+
+namespace Galteren.Views;
+
+public partial class Settings : Window
+{
+    /// <summary>
+    /// Code-behind only loads the XAML; behaviour lives in XAML and DataContext.
+    /// </summary>
+    public Settings()
+    {
+        InitializeComponent();
+    }
+}

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Media.Imaging;
-using static Gardanor.Services.ErrorLogger.LogToTxtFile;
 using Autodesk.Revit.DB.Events;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.Exceptions;

@@ -638,8 +638,8 @@ namespace Gardanor.Services
         }
 
         /// <summary>
-        /// The trailing slash is added so that "A" does not also match "AB/". Returns true once the
-        /// listing ends, whether or not each delete succeeded.
+        /// The trailing slash is added so that "A" does not also match "AB/". Each delete is waited
+        /// for, so true means every object is gone; a failed delete returns false.
         /// </summary>
         public bool DeleteFolder(string folderPrefix)
         {
@@ -662,9 +662,7 @@ namespace Gardanor.Services
 
                     foreach (var item in response.S3Objects)
                     {
-                         // Deletes are started and not awaited, so their failures are not seen and
-                         // true can be returned before objects are gone.
-                         _client.DeleteObjectAsync(BUCKET_NAME, item.Key);
+                         _client.DeleteObjectAsync(BUCKET_NAME, item.Key).Wait();
                     }
 
                     request.ContinuationToken = response.NextContinuationToken;

@@ -16,5 +16,15 @@ namespace Gardanor.Views
             InitializeComponent();
         }
 
+        /// <summary>
+        /// Passes the chosen folder to the view model, since TreeView.SelectedItem cannot be bound.
+        /// </summary>
+        private void TreeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            if (DataContext is Gardanor.ViewModels.LibraryViewModel viewModel)
+            {
+                viewModel.SelectedItem = e.NewValue;
+            }
+        }
     }
 }

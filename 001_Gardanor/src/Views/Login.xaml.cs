@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using Gardanor.Services.Auth;
 using Gardanor.ViewModels;
 using System.Windows;
 using System.Windows.Controls;

@@ -4,10 +4,11 @@ using Amazon.S3;
 using Amazon.S3.Model;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
-using Galteren.Commands;
-using Galteren.Model;
-using Galteren.Services;
-using Galteren.Views;
+using Gardanor.Commands;
+using Gardanor.Model;
+using Gardanor.Model.Login;
+using Gardanor.Services;
+using Gardanor.Views;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -24,7 +25,7 @@ using CopyPasteOptions = Autodesk.Revit.DB.CopyPasteOptions;
 using File = System.IO.File;
 using Thread = System.Threading.Thread;
 
-namespace Galteren.ViewModels
+namespace Gardanor.ViewModels
 {
     public class LibraryViewModel : BaseViewModel
     {
@@ -56,9 +57,9 @@ namespace Galteren.ViewModels
                     "Central carrier",
                     "Cantilever with welded plate",
                     "G carrier for ceilings 40",
-                    "L cantilever",
+                    "L Cantilever",
                     "Perforated track with one threaded rod",
-                    "Perforated track with two threaded rods"
+                    "Perforated track with two threaded rod"
                 };
         private bool _overrideAll = false;
 
@@ -560,9 +561,7 @@ namespace Galteren.ViewModels
             string revitVersion = UiApp.Application.VersionNumber;
             SelectedItem = FindFolderNode(Folders, "Gardanor - " + SelectedMountingSystemName, revitVersion);
             // The systems in threeMaterialsMountingSystems only get the first three subtypes.
-            // Names are compared exactly, so "L Cantilever" and "Perforated track with two
-            // threaded rod" as listed in MountingSystemNames don't match the entries in that set
-            // and fall through to all five subtypes.
+            // Names are compared exactly, as MountingSystemNames spells them.
             if (threeMaterialsMountingSystems.Contains(selectedMountingSystem))
                 MountingSystemSubTypeNames = new ObservableCollection<string>
                 {
@@ -1144,7 +1143,7 @@ namespace Galteren.ViewModels
                 {
                     PreviewImage = image,
                     FamilyName = familyName,
-                    Key = key.Substring(0, key.Length - 3) + "rfa"
+                    Key = Path.ChangeExtension(key, ".rfa")
                 };
             });
 

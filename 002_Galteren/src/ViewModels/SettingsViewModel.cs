@@ -1,9 +1,8 @@
 using Autodesk.Revit.UI;
-using SydaniaS3;
-using Galteren.Commands;
-using Galteren.Model;
-using Galteren.Services;
-using Galteren.Views;
+using Gardanor.Commands;
+using Gardanor.Model;
+using Gardanor.Services;
+using Gardanor.Views;
 using System;
 using System.CodeDom;
 using System.Collections.ObjectModel;
@@ -15,7 +14,7 @@ using System.Windows;
 using System.Windows.Input;
 
 
-namespace Galteren.ViewModels
+namespace Gardanor.ViewModels
 {
     public class SettingsViewModel : BaseViewModel
 

@@ -1,6 +1,6 @@
 using Autodesk.Revit.UI;
-using Galteren.Commands;
-using Galteren.Views;
+using Gardanor.Commands;
+using Gardanor.Views;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -10,7 +10,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 
-namespace Galteren.ViewModels
+namespace Gardanor.ViewModels
 {
 	public class UpdateInfoViewModel : BaseViewModel
 	{

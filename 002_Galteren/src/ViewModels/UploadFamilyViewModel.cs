@@ -1,10 +1,10 @@
 using Autodesk.Revit.DB.Visual;
 using Autodesk.Revit.UI;
 using Microsoft.Win32;
-using Galteren.Commands;
-using Galteren.Model;
-using Galteren.Services;
-using Galteren.Views;
+using Gardanor.Commands;
+using Gardanor.Model;
+using Gardanor.Services;
+using Gardanor.Views;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -13,7 +13,7 @@ using System.Text.RegularExpressions;
 
 
 
-namespace Galteren.ViewModels
+namespace Gardanor.ViewModels
 {
 	public class UploadFamilyViewModel : BaseViewModel
 	{

@@ -1,11 +1,11 @@
 using Firebase.Auth;
-using Galteren.ExtensionMethods;
-using Galteren.Model;
-using Galteren.Services;
+using Gardanor.ExtensionMethods;
+using Gardanor.Model;
+using Gardanor.Services;
 using System;
 using System.Threading.Tasks;
 
-namespace Galteren.Shared.Stores
+namespace Gardanor.Shared.Stores
 {
 	public class AuthenticationStore
 	{

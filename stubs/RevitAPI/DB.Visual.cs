@@ -11,7 +11,5 @@ namespace Autodesk.Revit.DB.Visual
         public Asset()
         {
         }
-
-        public string Name { get; set; } = "";
     }
 }

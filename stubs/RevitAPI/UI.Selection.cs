@@ -21,8 +21,6 @@ namespace Autodesk.Revit.UI.Selection
         /// </summary>
         public Queue<XYZ> PointsToPick { get; } = new Queue<XYZ>();
 
-        public ICollection<ElementId> GetElementIds() => new List<ElementId>(elementIds);
-
         public void SetElementIds(ICollection<ElementId> elementIds)
         {
             this.elementIds = new List<ElementId>(elementIds);

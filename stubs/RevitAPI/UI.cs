@@ -125,35 +125,23 @@ namespace Autodesk.Revit.UI
         }
     }
 
-    /// <summary>
-    /// What a ribbon item is created from.
-    /// </summary>
-    public class RibbonItemData
+    public class PushButtonData
     {
-        public RibbonItemData(string name)
+        public PushButtonData(string name, string text, string assemblyName, string className)
         {
             Name = name;
-        }
-
-        public string Name { get; }
-
-        public string Text { get; set; } = "";
-
-        public string ToolTip { get; set; } = "";
-    }
-
-    public class PushButtonData : RibbonItemData
-    {
-        public PushButtonData(string name, string text, string assemblyName, string className) : base(name)
-        {
             Text = text;
             AssemblyName = assemblyName;
             ClassName = className;
         }
 
-        public string AssemblyName { get; set; }
+        public string Name { get; }
 
-        public string ClassName { get; set; }
+        public string Text { get; }
+
+        public string AssemblyName { get; }
+
+        public string ClassName { get; }
     }
 
     public class RibbonItem
@@ -164,8 +152,6 @@ namespace Autodesk.Revit.UI
         }
 
         public string Name { get; }
-
-        public string ItemText { get; set; } = "";
 
         public bool Enabled { get; set; } = true;
 
@@ -198,8 +184,6 @@ namespace Autodesk.Revit.UI
     {
         public PushButton(PushButtonData data) : base(data.Name)
         {
-            ItemText = data.Text;
-            ToolTip = data.ToolTip;
             AssemblyName = data.AssemblyName;
             ClassName = data.ClassName;
         }
@@ -229,14 +213,9 @@ namespace Autodesk.Revit.UI
         /// </summary>
         public string TabName { get; }
 
-        /// <summary>
-        /// Adds an item; push-button data gives a PushButton.
-        /// </summary>
-        public RibbonItem AddItem(RibbonItemData itemData)
+        public RibbonItem AddItem(PushButtonData itemData)
         {
-            RibbonItem item = itemData is PushButtonData pushButtonData
-                ? new PushButton(pushButtonData)
-                : new RibbonItem(itemData.Name) { ItemText = itemData.Text, ToolTip = itemData.ToolTip };
+            var item = new PushButton(itemData);
             items.Add(item);
             return item;
         }

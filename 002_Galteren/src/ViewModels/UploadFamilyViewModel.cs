@@ -189,7 +189,7 @@ namespace Gardanor.ViewModels
 				else
 				{
 					string[] imageName = SelectedImagePath.Split('.');
-					_awsS3Service.UploadFile(SelectedImagePath, Path.GetFileNameWithoutExtension(SelectedFamily) + "." + imageName[imageName.Length - 1], 1, targetFolder + Path.GetFileNameWithoutExtension(SelectedFamily));
+					_awsS3Service.UploadFile(SelectedImagePath, Path.GetFileNameWithoutExtension(SelectedFamily) + "." + imageName[imageName.Length - 1].ToLowerInvariant(), 1, targetFolder + Path.GetFileNameWithoutExtension(SelectedFamily));
 				}
 
 				CustomMessageBox.Show("Family successfuly uploaded!", "Information", CustomMessageBoxMessageTypesEnum.Information);

@@ -39,7 +39,6 @@ namespace Firebase.Auth
 
     public class User
     {
-        public string LocalId { get; set; }
         public string Email { get; set; }
         public string DisplayName { get; set; }
     }
@@ -86,7 +85,7 @@ namespace Firebase.Auth
         {
             if (password == null || password.Length < 6)
                 throw new FirebaseAuthException(AuthErrorReason.WeakPassword);
-            var user = new User { LocalId = Guid.NewGuid().ToString("N"), Email = email, DisplayName = displayName };
+            var user = new User { Email = email, DisplayName = displayName };
             if (!_accounts.TryAdd(email ?? string.Empty, new Account { User = user, Password = password }))
                 throw new FirebaseAuthException(AuthErrorReason.EmailExists);
             return Task.FromResult(new FirebaseAuthLink(user));

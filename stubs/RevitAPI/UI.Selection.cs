@@ -6,7 +6,7 @@ using Autodesk.Revit.DB;
 namespace Autodesk.Revit.UI.Selection
 {
     /// <summary>
-    /// The user's selection in a document. Points to pick are handed to it beforehand.
+    /// The user's selection in a document.
     /// </summary>
     public class Selection
     {
@@ -16,25 +16,17 @@ namespace Autodesk.Revit.UI.Selection
         {
         }
 
-        /// <summary>
-        /// The points PickPoint returns, in order.
-        /// </summary>
-        public Queue<XYZ> PointsToPick { get; } = new Queue<XYZ>();
-
         public void SetElementIds(ICollection<ElementId> elementIds)
         {
             this.elementIds = new List<ElementId>(elementIds);
         }
 
         /// <summary>
-        /// The next point handed over; when none is left the user has cancelled, which throws
-        /// OperationCanceledException.
+        /// No one picks here, so this is the user cancelling: it throws OperationCanceledException.
         /// </summary>
         public XYZ PickPoint(string statusPrompt)
         {
-            if (PointsToPick.Count == 0)
-                throw new Autodesk.Revit.Exceptions.OperationCanceledException("The user cancelled the pick: " + statusPrompt);
-            return PointsToPick.Dequeue();
+            throw new Autodesk.Revit.Exceptions.OperationCanceledException("The user cancelled the pick: " + statusPrompt);
         }
     }
 }

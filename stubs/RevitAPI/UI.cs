@@ -112,16 +112,10 @@ namespace Autodesk.Revit.UI
         public Autodesk.Revit.UI.Selection.Selection Selection { get; } = new Autodesk.Revit.UI.Selection.Selection();
 
         /// <summary>
-        /// The symbols PromptForFamilyInstancePlacement was called with, in order.
-        /// </summary>
-        public List<FamilySymbol> PromptedSymbols { get; } = new List<FamilySymbol>();
-
-        /// <summary>
-        /// Records the symbol; nothing is placed.
+        /// No one places here, so nothing is placed.
         /// </summary>
         public void PromptForFamilyInstancePlacement(FamilySymbol familySymbol)
         {
-            PromptedSymbols.Add(familySymbol);
         }
     }
 

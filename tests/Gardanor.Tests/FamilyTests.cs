@@ -51,6 +51,19 @@ namespace Gardanor.Tests
         }
 
         [Fact]
+        public void ListFiles_DropsOnlyTheFolderMarker()
+        {
+            S3.Put("Library/ListA/A.rfa", "a");
+            S3.Put("Library/ListA/A.png", "a");
+            S3.Put("Library/ListB/", "");
+            S3.Put("Library/ListB/B.rfa", "b");
+            var s3 = new AwsS3Service();
+
+            Assert.Equal(new[] { "Library/ListA/A.png", "Library/ListA/A.rfa" }, s3.ListFiles("Library/ListA/"));
+            Assert.Equal(new[] { "Library/ListB/B.rfa" }, s3.ListFiles("Library/ListB/"));
+        }
+
+        [Fact]
         public void DeleteFolder_RemovesThePrefixOnly()
         {
             // Enough objects that deletes still under way when DeleteFolder returns would show.

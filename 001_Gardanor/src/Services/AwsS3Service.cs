@@ -9,6 +9,7 @@ using Gardanor.ViewModels;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -70,9 +71,9 @@ namespace Gardanor.Services
             // Metadata.Add on a request that has already been uploaded once adds the same names
             // again, because the request object is shared.
             _request.Metadata.Add("family-name", fileNameInS3);
-            // The version is written with the current culture, so 1.5 can be stored as "1,5" on
-            // some machines.
-            _request.Metadata.Add("version", version.ToString());
+            // The version is written with the invariant culture, so 1.5 is stored as "1.5" on every
+            // machine.
+            _request.Metadata.Add("version", version.ToString(CultureInfo.InvariantCulture));
 
             _utility.Upload(_request);
             return true;
@@ -222,9 +223,9 @@ namespace Gardanor.Services
                                     copyRequest.Metadata[key] = metadataResponse.Result.Metadata[key];
                                 }
 
-                                // This task is not awaited, so copy failures are not caught here
-                                // and the log line can print before the copy finishes.
-                                _client.CopyObjectAsync(copyRequest);
+                                // The copy is waited for, so its failures reach the catches below
+                                // and the log line prints only after it succeeds.
+                                _client.CopyObjectAsync(copyRequest).Wait();
                                 Console.WriteLine($"Updated metadata for {s3Object.Key}");
                             }
                         }
@@ -260,11 +261,12 @@ namespace Gardanor.Services
         {
             try
             {
-                var response = await _client.GetObjectAsync(BUCKET_NAME, keyName);
-               
                 var memoryStream = new MemoryStream();
 
-                await response.ResponseStream.CopyToAsync(memoryStream);
+                using (var response = await _client.GetObjectAsync(BUCKET_NAME, keyName))
+                {
+                    await response.ResponseStream.CopyToAsync(memoryStream);
+                }
 
 
                 memoryStream.Position = 0;
@@ -479,8 +481,8 @@ namespace Gardanor.Services
         }
 
         /// <summary>
-        /// Lists every key under the prefix, then drops the first one. On any error it returns an
-        /// empty list.
+        /// Lists every key under the prefix, then drops the first one when it is the folder's own
+        /// marker (a key ending in "/"). On any error it returns an empty list.
         /// </summary>
         public List<string> ListFiles(string folderName)
         {
@@ -509,9 +511,8 @@ namespace Gardanor.Services
 
                 } while (response.IsTruncated);
 
-                // The first key is removed without being checked; an empty listing throws here and
-                // also returns an empty list through the catch.
-                objects.RemoveAt(0);
+                if (objects.Count > 0 && objects[0].EndsWith("/"))
+                    objects.RemoveAt(0);
 
                 return objects;
             }
@@ -691,13 +692,14 @@ namespace Gardanor.Services
                 Key = projectKey
             };
 
-            var response = await _client.GetObjectAsync(request);
-
-            await response.WriteResponseStreamToFileAsync(
-                localPath,
-                false,
-                CancellationToken.None
-            );
+            using (var response = await _client.GetObjectAsync(request))
+            {
+                await response.WriteResponseStreamToFileAsync(
+                    localPath,
+                    false,
+                    CancellationToken.None
+                );
+            }
         }
 
 

@@ -454,13 +454,17 @@ namespace Gardanor.ViewModels
 
             try
             {
+                // The built-in admin pairs skip the user list, not the sign-in service.
                 if ((Email == dibsCredentials.Email && Password == dibsCredentials.Password) ||
                     (Email == gardanorCredentials.Email && Password == gardanorCredentials.Password))
-                    OnSuperAdminLoggedIn(Email);
-                else if (await _authenticationStore.Login(Email, Password)) OnLoggedIn();
+                {
+                    if (await _authenticationStore.Login(Email, Password)) await OnSuperAdminLoggedIn(Email);
+                }
+                else if (await _authenticationStore.Login(Email, Password)) await OnLoggedIn();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CustomMessageBox.Show("Error: " + ex.Message, "Error", CustomMessageBoxMessageTypesEnum.Error);
             }
         }
 
@@ -489,13 +493,14 @@ namespace Gardanor.ViewModels
             RegisterView.ShowDialog();
         }
 
-        private async void OnLoggedIn()
+        private async Task OnLoggedIn()
         {
             string key = "GardanorUsersList/GardanorUsersList.txt";
 
             bool isExist = await _awsS3Service.CheckIfEmailExistsInS3Async(key, _authenticationStore.CurrentUser.Email);
             if (!isExist)
             {
+                _authenticationStore.Logout();
                 CustomMessageBox.Show("Log in not successful.", "Error", CustomMessageBoxMessageTypesEnum.Error);
                 return;
             }
@@ -529,7 +534,7 @@ namespace Gardanor.ViewModels
             }
         }
 
-        private async void OnSuperAdminLoggedIn(string email)
+        private async Task OnSuperAdminLoggedIn(string email)
         {
             Email = email;
             Username = email;
@@ -626,7 +631,7 @@ namespace Gardanor.ViewModels
             {
                 if (await _authenticationStore.Register(Email, NewPassword, Username))
                 {
-                    OnRegistered(Email, Username);
+                    await OnRegistered(Email, Username);
                     RegisterView.Close();
                 }
                 else
@@ -634,12 +639,13 @@ namespace Gardanor.ViewModels
                     CustomMessageBox.Show("You are not registered.", "Error", CustomMessageBoxMessageTypesEnum.Error);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CustomMessageBox.Show("Error: " + ex.Message, "Error", CustomMessageBoxMessageTypesEnum.Error);
             }
         }
 
-        private async void OnRegistered(string email, string username)
+        private async Task OnRegistered(string email, string username)
         {
             Model.Login.LoginState.IsLoggedIn = true;
             Email = email;

@@ -250,7 +250,8 @@ namespace Gardanor.ViewModels
                 OnPropertyChanged(nameof(SelectedMountingSystemSubTypeName));
                 if (value != null)
                 {
-                    GetAllSymbolNamesAsync();
+                    GetAllSymbolNamesAsync().ContinueWith(t => CustomMessageBox.Show("Error occured: " + t.Exception.GetBaseException().Message, "Error", CustomMessageBoxMessageTypesEnum.Error),
+                        CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
                 }
             }
         }
@@ -431,6 +432,7 @@ namespace Gardanor.ViewModels
                    && !string.IsNullOrEmpty(SelectedMountingSystemFamilySymbolName))
             {
                 Transaction tx = new Transaction(Doc, "Copy Fitting Type");
+                Document sourceDoc = null;
 
                 try
                 {
@@ -445,7 +447,7 @@ namespace Gardanor.ViewModels
                         await CheckAndUpdateCableTrayProjectAsync(revitVersion);
                     }
 
-                    Document sourceDoc = UiApp.Application.OpenDocumentFile(localPath);
+                    sourceDoc = UiApp.Application.OpenDocumentFile(localPath);
 
                     // A symbol matches when its family is named "Gardanor - " plus the mounting
                     // system, and its type name contains the subtype, not equals it. With subtype
@@ -456,8 +458,9 @@ namespace Gardanor.ViewModels
                      .Where(fs => fs.FamilyName == "Gardanor - " + SelectedMountingSystemName && fs.Name.Contains(SelectedMountingSystemSubTypeName))
                      .ToList();
 
-                    if (symbolToCopy == null)
+                    if (!symbolToCopy.Any())
                     {
+                        sourceDoc.Close(false);
                         loadingDispatcher.Invoke(() =>
                         {
                             loadingWindow.Close();
@@ -537,6 +540,15 @@ namespace Gardanor.ViewModels
                 {
                     if (tx.HasStarted() && !tx.HasEnded())
                         tx.RollBack();
+                    if (sourceDoc != null && sourceDoc.IsValidObject)
+                        sourceDoc.Close(false);
+                    loadingDispatcher.Invoke(() =>
+                    {
+                        loadingWindow.Close();
+                    });
+                    // Placement that the user cancels ends here too, and needs no message.
+                    if (!(ex is Autodesk.Revit.Exceptions.OperationCanceledException))
+                        CustomMessageBox.Show("Error occured: " + ex.Message, "Error", CustomMessageBoxMessageTypesEnum.Error);
                 }
             }
             else
@@ -585,9 +597,9 @@ namespace Gardanor.ViewModels
         /// </summary>
         private static Dictionary<string, List<string>> _symbolCache = new Dictionary<string, List<string>>();
         /// <summary>
-        /// This is called fire-and-forget from the subtype setter. It only downloads the template
-        /// when it's missing and doesn't check for a newer version, so the names it lists come from
-        /// whatever local copy exists.
+        /// This is called from the subtype setter, which shows any failure. It only downloads the
+        /// template when it's missing and doesn't check for a newer version, so the names it lists
+        /// come from whatever local copy exists.
         /// </summary>
         public async Task GetAllSymbolNamesAsync()
         {
@@ -616,7 +628,7 @@ namespace Gardanor.ViewModels
 
             if (symbolToCopy.Any() != true)
             {
-
+                sourceDoc.Close(false);
                 CustomMessageBox.Show("Specified fitting type not found in source project.",
                     "Error",
                     CustomMessageBoxMessageTypesEnum.Error);
@@ -675,6 +687,7 @@ namespace Gardanor.ViewModels
             if (!string.IsNullOrEmpty(SelectedSystemNames) && !string.IsNullOrEmpty(SelectedSubtypeName))
             {
                 Transaction tx = new Transaction(Doc, "Copy Cable Tray Type");
+                Document sourceDoc = null;
 
                 try
                 {
@@ -711,7 +724,7 @@ namespace Gardanor.ViewModels
                         await CheckAndUpdateCableTrayProjectAsync(revitVersion);
                     }
 
-                    Document sourceDoc = UiApp.Application.OpenDocumentFile(localPath);
+                    sourceDoc = UiApp.Application.OpenDocumentFile(localPath);
 
                     // Find the CableTrayType to copy 
                     var trayCollector = new FilteredElementCollector(sourceDoc)
@@ -802,12 +815,21 @@ namespace Gardanor.ViewModels
                     {
                         if (tx2.HasStarted() && !tx2.HasEnded())
                             tx2.RollBack();
+                        // A pick that the user cancels needs no message.
+                        if (!(ex is Autodesk.Revit.Exceptions.OperationCanceledException))
+                            Services.CustomMessageBox.Show("Error occured: " + ex.Message, "Error", CustomMessageBoxMessageTypesEnum.Error);
                     }
                 }
                 catch (Exception ex)
                 {
                     if (tx.HasStarted() && !tx.HasEnded())
                         tx.RollBack();
+                    if (sourceDoc != null && sourceDoc.IsValidObject)
+                        sourceDoc.Close(false);
+                    loadingDispatcher.Invoke(() =>
+                    {
+                        loadingWindow.Close();
+                    });
 
                     Services.CustomMessageBox.Show("Error occured: " + ex.Message, "Error", CustomMessageBoxMessageTypesEnum.Error);
                 }
@@ -972,35 +994,49 @@ namespace Gardanor.ViewModels
                 Thread.Sleep(10);
             }
 
-            _awsS3Service.DownloadFamilyFile(currentObject.Key, Path.Combine(familiesPath, currentObject.FamilyName + ".rfa"));
-            using (Transaction tr = new Transaction(Doc))
+            try
             {
-                tr.Start("Load familes");
-                // isOverwrite is true only after the user agreed to replace an existing family
-                // with the same name, compared without regard to case.
-                IFamilyLoadOptions familyOptions = new CustomFamilyLoadOption(isOverwrite);
-                Family loadedFamily;
-                bool loaded = Doc.LoadFamily(Path.Combine(familiesPath, currentObject.FamilyName + ".rfa"), familyOptions, out loadedFamily);
-                if (loaded)
+                _awsS3Service.DownloadFamilyFile(currentObject.Key, Path.Combine(familiesPath, currentObject.FamilyName + ".rfa"));
+                using (Transaction tr = new Transaction(Doc))
                 {
-                    if (loadedFamily != null)
-                        ActivateSymbols(loadedFamily);
-                }
-                else
-                {
-                    // The whole per-version Families folder is deleted after every load attempt,
-                    // so only one download stays on disk at a time.
-                    Directory.Delete(familiesPath, true);
-
-                    loadingDispatcher.Invoke(() =>
+                    tr.Start("Load familes");
+                    // isOverwrite is true only after the user agreed to replace an existing family
+                    // with the same name, compared without regard to case.
+                    IFamilyLoadOptions familyOptions = new CustomFamilyLoadOption(isOverwrite);
+                    Family loadedFamily;
+                    bool loaded = Doc.LoadFamily(Path.Combine(familiesPath, currentObject.FamilyName + ".rfa"), familyOptions, out loadedFamily);
+                    if (loaded)
                     {
-                        loadingWindow.Close();
-                    });
+                        if (loadedFamily != null)
+                            ActivateSymbols(loadedFamily);
+                    }
+                    else
+                    {
+                        // The whole per-version Families folder is deleted after every load attempt,
+                        // so only one download stays on disk at a time.
+                        Directory.Delete(familiesPath, true);
 
-                    tr.RollBack();
-                    return false;
+                        loadingDispatcher.Invoke(() =>
+                        {
+                            loadingWindow.Close();
+                        });
+
+                        tr.RollBack();
+                        return false;
+                    }
+                    tr.Commit();
                 }
-                tr.Commit();
+            }
+            catch (Exception ex)
+            {
+                if (Directory.Exists(familiesPath))
+                    Directory.Delete(familiesPath, true);
+                loadingDispatcher.Invoke(() =>
+                {
+                    loadingWindow.Close();
+                });
+                CustomMessageBox.Show("Error occured: " + ex.Message, "Error", CustomMessageBoxMessageTypesEnum.Error);
+                return false;
             }
 
             Directory.Delete(familiesPath, true);
@@ -1194,6 +1230,8 @@ namespace Gardanor.ViewModels
         {
             // Searching always starts from FamilyItems, so clearing the box brings back every item
             // in the current folder. Selection flags are kept on the item objects.
+            if (FamilyItems == null)
+                return;
             if (string.IsNullOrWhiteSpace(SearchFamilyInput))
             {
                 FilteredFamilyItems = new ObservableCollection<FamilyItem>(FamilyItems);
@@ -1209,6 +1247,8 @@ namespace Gardanor.ViewModels
 
         private void SelectAllFamilyItems()
         {
+            if (FilteredFamilyItems == null)
+                return;
             foreach (var item in FilteredFamilyItems)
             {
                 item.IsSelected = IsCheckedSelectAll;

@@ -464,18 +464,22 @@ namespace Galteren.ViewModels
             }
             try
             {
+                // The built-in admin pairs skip the user list, not the sign-in service.
                 if (Email == dibsCredentials.Email && Password == (dibsCredentials.Password)||
                     Email == gardanorCredentials.Email && Password == (gardanorCredentials.Password))
-                    OnSuperAdminLoggedIn(Email);
+                {
+                    if (await _authenticationStore.Login(Email, Password))
+                        await OnSuperAdminLoggedIn(Email);
+                }
                 else
                 {                  
                     if (await _authenticationStore.Login(Email, Password))
-                        OnLoggedIn();
+                        await OnLoggedIn();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                CustomMessageBox.Show("Error: " + ex.Message, "Error", CustomMessageBoxMessageTypesEnum.Error);
             }
         }
 
@@ -506,12 +510,13 @@ namespace Galteren.ViewModels
             RegisterView.ShowDialog();
         }
 
-        private async void OnLoggedIn()
+        private async Task OnLoggedIn()
         {
             string key = "GardanorUsersList/GardanorUsersList.txt";
             var isExist = await _awsS3Service.CheckIfEmailExistsInS3Async(key, _authenticationStore.CurrentUser.Email);
             if (!isExist)
             {
+                _authenticationStore.Logout();
                 CustomMessageBox.Show("Log in not successful.", "Error", CustomMessageBoxMessageTypesEnum.Error);
                 return;
             }
@@ -537,7 +542,7 @@ namespace Galteren.ViewModels
             }
         }
 
-        private async void OnSuperAdminLoggedIn(string email)
+        private async Task OnSuperAdminLoggedIn(string email)
         {
             Email = email;
             Username = email;
@@ -630,7 +635,7 @@ namespace Galteren.ViewModels
             {
                 if (await _authenticationStore.Register(Email, NewPassword, Username))
                 {
-                    OnRegistered(Email, Username);
+                    await OnRegistered(Email, Username);
                     RegisterView.Close();
                 }
                 else
@@ -639,12 +644,13 @@ namespace Galteren.ViewModels
                     return;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CustomMessageBox.Show("Error: " + ex.Message, "Error", CustomMessageBoxMessageTypesEnum.Error);
             }
         }
 
-        private async void OnRegistered(string email, string username)
+        private async Task OnRegistered(string email, string username)
         {
             LoginState.IsLoggedIn = true;
             Email = email;

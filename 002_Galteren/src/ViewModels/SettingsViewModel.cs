@@ -142,7 +142,7 @@ namespace Gardanor.ViewModels
             {
                 _selectedUser = value;
                 OnPropertyChanged(nameof(SelectedUser));
-                IsUserSelected = true;
+                IsUserSelected = value != null;
             }
         }
 
@@ -255,13 +255,12 @@ namespace Gardanor.ViewModels
             LoadUsersFromAws();
         }
 
-        private void OnSaveUserList()
+        private async void OnSaveUserList()
         {
             if (UsersList != null)
             {
-                SaveUsersListToFile();
-
-                CustomMessageBox.Show("The user has been successfully saved.", "Information", CustomMessageBoxMessageTypesEnum.Information);
+                if (await SaveUsersListToFile())
+                    CustomMessageBox.Show("The user has been successfully saved.", "Information", CustomMessageBoxMessageTypesEnum.Information);
             }
             View.Close();
         }
@@ -317,7 +316,7 @@ namespace Gardanor.ViewModels
             if (SelectedUser == null)
                 return;
 
-            if (string.IsNullOrEmpty(SelectedUserRole) && !AvailableRoles.Contains(SelectedUserRole))
+            if (string.IsNullOrEmpty(SelectedUserRole) || !AvailableRoles.Contains(SelectedUserRole))
             {
                 CustomMessageBox.Show("Plase select either 'Standard User' or 'Admin'.", "Error", CustomMessageBoxMessageTypesEnum.Error);
             }
@@ -362,6 +361,7 @@ namespace Gardanor.ViewModels
                 }
                 else
                 {
+                    EmptyEmailVisible = Visibility.Hidden;
                     EmailFormatVisible = Visibility.Hidden;
                     if (string.IsNullOrEmpty(NewUserRole))
                     {
@@ -385,7 +385,7 @@ namespace Gardanor.ViewModels
             return Regex.IsMatch(email, emailPattern);
         }
 
-        public async void SaveUsersListToFile()
+        public async Task<bool> SaveUsersListToFile()
         {
             try
             {
@@ -396,10 +396,12 @@ namespace Gardanor.ViewModels
                     sb.AppendLine($"{user.Email};{user.Role}");
                 }
                 await _awsS3Service.UploadTextFileAsync(key, sb.ToString());
+                return true;
             }
             catch (Exception ex)
             {
                 CustomMessageBox.Show("Failed to save users to AWS: " + ex.Message, "Error", CustomMessageBoxMessageTypesEnum.Error);
+                return false;
             }
         }
 

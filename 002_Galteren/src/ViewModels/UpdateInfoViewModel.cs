@@ -1,5 +1,7 @@
 using Autodesk.Revit.UI;
 using Gardanor.Commands;
+using Gardanor.Model;
+using Gardanor.Services;
 using Gardanor.Views;
 using System;
 using System.Diagnostics;
@@ -134,21 +136,21 @@ namespace Gardanor.ViewModels
 		{
 			string revitVersion = UiApp.Application.VersionNumber;
 			string installerPath = $@"C:\ProgramData\Autodesk\Revit\Addins\{revitVersion}\Gardanor.msi";
-			_awsS3Service.DownloadFamilyFile("Instaler/Gardanor.msi", installerPath);
-
 			try
 			{
+				_awsS3Service.DownloadFamilyFile("Instaler/Gardanor.msi", installerPath);
+
 				// Pokreće instalaciju
-				System.Diagnostics.Process process = new System.Diagnostics.Process();
+				using System.Diagnostics.Process process = new System.Diagnostics.Process();
 				process.StartInfo.FileName = installerPath;
 				process.StartInfo.UseShellExecute = true;
 				process.Start();
 				process.WaitForExit(); // Čeka da se instalacija završi
 				File.Delete(installerPath); // Briše instalacioni fajl
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
-
+				CustomMessageBox.Show("Update failed: " + ex.Message, "Error", CustomMessageBoxMessageTypesEnum.Error);
 			}
 
 			View.Close();

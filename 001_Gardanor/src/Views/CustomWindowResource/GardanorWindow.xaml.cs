@@ -8,9 +8,9 @@ namespace Gardanor.Views.CustomWindowResource
         public GardanorWindow()
         {
             InitializeComponent();
-            // Binds the control to itself so the Title and CustomContent bindings read these
-            // properties; this overrides any DataContext inherited from the host window.
-            this.DataContext = this;
+            // Binds the control's content to the control so the Title and CustomContent bindings
+            // read these properties; the control itself keeps the host window's DataContext.
+            ((FrameworkElement)this.Content).DataContext = this;
         }
 
         public static readonly DependencyProperty TitleProperty =

@@ -19,9 +19,9 @@ public partial class GardanorWindow
     public GardanorWindow()
     {
         InitializeComponent();
-        // Bindings inside this header resolve against its own Title and CustomContent, not against
-        // the host window's view model.
-        DataContext = this;
+        // Bindings inside this header resolve against its own Title and CustomContent, while the
+        // control itself keeps the host window's view model.
+        ((System.Windows.FrameworkElement)Content).DataContext = this;
     }
     public string Title
     {

@@ -20,7 +20,7 @@ from moto.server import ThreadedMotoServer  # noqa: E402
 HOST = "127.0.0.1"
 REGION = "eu-north-1"
 SETTINGS = os.path.join(os.path.dirname(os.path.abspath(__file__)),
-                        "..", "001_Gardanor", "src", "appsettings.json")
+                        "..", "Gardanor", "src", "appsettings.json")
 
 
 def main():

@@ -51,13 +51,13 @@ internal class App : IExternalApplication
         }
     }
 
-    private static void LoginState_OnLoginStateIsAdminChanged(bool isLoggedIn)
+    private static void LoginState_OnLoginStateIsAdminChanged(bool isAdmin)
     {
         // This matches the button id used in AddRibbonPanel, so renaming "cmdSettings" there must
         // be mirrored here.
         var settingsButton = pushButtons.Where(pb => pb.Name == "cmdSettings").FirstOrDefault();
         // The flag here is the admin state, so only admins see Settings.
-        settingsButton.Visible = isLoggedIn;
+        settingsButton.Visible = isAdmin;
     }
 
     private static void AddRibbonPanel(UIControlledApplication application)
@@ -98,15 +98,15 @@ internal class App : IExternalApplication
         application.ControlledApplication.DocumentOpened += ControlledApplication_DocumentOpened;
     }
 
-    private static PushButton CreatePushButton(RibbonPanel ribbonPanel, string assemblyPath, string buttonId, string buttonText, string commandClassName, string imageResourcePath, string toolTIp = "")
+    private static PushButton CreatePushButton(RibbonPanel ribbonPanel, string assemblyPath, string buttonId, string buttonText, string commandClassName, string imageResourcePath, string toolTip = "")
     {
         var buttonData = new PushButtonData(buttonId, buttonText, assemblyPath, commandClassName);
         var pushButton = ribbonPanel.AddItem(buttonData) as PushButton;
         pushButton.LargeImage = new BitmapImage(new Uri("pack://application:,,,/Galteren;component" + imageResourcePath));
 
-        if (!string.IsNullOrEmpty(toolTIp))
+        if (!string.IsNullOrEmpty(toolTip))
         {
-            pushButton.ToolTip = toolTIp;
+            pushButton.ToolTip = toolTip;
         }
 
         return pushButton;

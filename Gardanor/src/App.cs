@@ -70,10 +70,10 @@ namespace Gardanor
         /// Toggles visibility of the settings button only, found by Name. The id "cmdSettings" must
         /// match the id passed to CreatePushButton.
         /// </summary>
-        private static void LoginState_OnLoginStateIsAdminChanged(bool isLoggedIn)
+        private static void LoginState_OnLoginStateIsAdminChanged(bool isAdmin)
         {
-            var LibraryButton = pushButtons.Where(pb => pb.Name == "cmdSettings").FirstOrDefault();
-            LibraryButton.Visible = isLoggedIn;
+            var settingsButton = pushButtons.Where(pb => pb.Name == "cmdSettings").FirstOrDefault();
+            settingsButton.Visible = isAdmin;
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace Gardanor
         /// <summary>
         /// Helper method to add a ribbonitem
         /// </summary>
-        private static PushButton CreatePushButton(RibbonPanel ribbonPanel, string assemblyPath, string buttonId, string buttonText, string commandClassName, string imageResourcePath, string toolTIp = "")
+        private static PushButton CreatePushButton(RibbonPanel ribbonPanel, string assemblyPath, string buttonId, string buttonText, string commandClassName, string imageResourcePath, string toolTip = "")
         {
             // buttonId becomes the button's Name, which the login handlers match on.
             PushButtonData pushButtonData = new PushButtonData(buttonId, buttonText, assemblyPath, commandClassName);
@@ -134,9 +134,9 @@ namespace Gardanor
             pushButton.LargeImage = new BitmapImage(new Uri($"pack://application:,,,/Gardanor;component{imageResourcePath}", UriKind.RelativeOrAbsolute));
 
             // An empty tooltip leaves the button without one. Every call here passes "".
-            if (!string.IsNullOrEmpty(toolTIp))
+            if (!string.IsNullOrEmpty(toolTip))
             {
-                pushButton.ToolTip = toolTIp;
+                pushButton.ToolTip = toolTip;
             }
             return pushButton;
         }

@@ -36,7 +36,7 @@ namespace Gardanor.Tests
             Assert.Equal("F.rfa", metadata["family-name"]);
             Assert.True(await s3.DoesFileAlreadyExist(key));
             Assert.False(await s3.DoesFileAlreadyExist("Library/2024/Trays/F/G.rfa"));
-            Assert.Contains("Library/2024/", s3.ListTopLevelFoldersAsync());
+            Assert.Contains("Library/2024/", s3.ListTopLevelFolders());
         }
 
         [Fact]

@@ -14,7 +14,7 @@ public partial class Register : Window
     /// <summary>
     /// Expects a LogInViewModel as its DataContext. With any other DataContext, Enter does nothing.
     /// </summary>
-    private void Window_KeyDown2(object sender, KeyEventArgs e)
+    private void Window_KeyDown(object sender, KeyEventArgs e)
     {
         if (e.Key == Key.Enter)
         {

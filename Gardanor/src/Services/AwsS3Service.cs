@@ -123,17 +123,17 @@ namespace Gardanor.Services
 
                     foreach (var s3Object in response.S3Objects)
                     {
-                        var request2 = new GetObjectMetadataRequest
+                        var metadataRequest = new GetObjectMetadataRequest
                         {
                             BucketName = BUCKET_NAME,
                             Key = s3Object.Key,
                         };
-                        var metadataList = _client.GetObjectMetadata(request2);
+                        var metadataResponse = _client.GetObjectMetadata(metadataRequest);
                         // The indexer is read before the emptiness check, so an object without
                         // "version" metadata goes to the general catch and ends the whole search
                         // with null.
-                        if (!string.IsNullOrEmpty(metadataList.Metadata["version"]))
-                            return metadataList.Metadata["version"];
+                        if (!string.IsNullOrEmpty(metadataResponse.Metadata["version"]))
+                            return metadataResponse.Metadata["version"];
                     }
 
                     request.ContinuationToken = response.NextContinuationToken;
@@ -406,10 +406,10 @@ namespace Gardanor.Services
         }
 
         /// <summary>
-        /// Returns only the direct children of "Library/", each with its trailing slash. This is
-        /// synchronous despite the name, blocking on the async call.
+        /// Returns only the direct children of "Library/", each with its trailing slash, blocking on
+        /// the async call.
         /// </summary>
-        public List<string> ListTopLevelFoldersAsync()
+        public List<string> ListTopLevelFolders()
         {
             var request = new ListObjectsV2Request
             {
@@ -598,10 +598,10 @@ namespace Gardanor.Services
 
 
         /// <summary>
-        /// Synchronous despite the name. Only .rfa files are downloaded, flattened into one folder,
-        /// so files with the same name from different subfolders overwrite each other.
+        /// Only .rfa files are downloaded, flattened into one folder, so files with the same name
+        /// from different subfolders overwrite each other.
         /// </summary>
-        public void DownloadRfaFilesFromS3Async(string systemFolderName, string downloadDirectory)
+        public void DownloadRfaFilesFromS3(string systemFolderName, string downloadDirectory)
         {
             var request = new ListObjectsV2Request
             {

@@ -697,11 +697,11 @@ namespace Gardanor.ViewModels
 
                     // If a tray type whose name contains "GARDANOR <system> <subtype>" already
                     // exists here, the command stops before downloading or opening the template.
-                    var targetTrayCurrcentDoc = trayCollectorCurrentDoc
+                    var targetTrayCurrentDoc = trayCollectorCurrentDoc
                         .Cast<CableTrayType>()
                         .FirstOrDefault(t => t.Name.Contains("GARDANOR " + SelectedSystemNames + " " + SelectedSubtypeName));
 
-                    if (targetTrayCurrcentDoc != null)
+                    if (targetTrayCurrentDoc != null)
                     {
                         loadingDispatcher.Invoke(() =>
                         {
@@ -777,12 +777,12 @@ namespace Gardanor.ViewModels
                         // The collector was built before the copy, and reading it again here
                         // returns the type that was just copied into the current project, which is
                         // then used to create the tray.
-                        targetTrayCurrcentDoc = trayCollectorCurrentDoc
+                        targetTrayCurrentDoc = trayCollectorCurrentDoc
                            .Cast<CableTrayType>()
                            .FirstOrDefault(t => t.Name.Contains("GARDANOR " + SelectedSystemNames + " " + SelectedSubtypeName));
 
                         // Select it in the UI
-                        UiApp.ActiveUIDocument.Selection.SetElementIds(new List<ElementId>() { targetTrayCurrcentDoc.Id });
+                        UiApp.ActiveUIDocument.Selection.SetElementIds(new List<ElementId>() { targetTrayCurrentDoc.Id });
 
                         Level level;
                         // The level comes from the active view's associated level. Views without
@@ -808,7 +808,7 @@ namespace Gardanor.ViewModels
                         tx2.Start();
                         // CableTray.Create needs a level id. A view with no level and a project
                         // with no levels would leave level null here.
-                        CableTray tray = CableTray.Create(Doc, targetTrayCurrcentDoc.Id, pt1, pt2, level.Id);
+                        CableTray tray = CableTray.Create(Doc, targetTrayCurrentDoc.Id, pt1, pt2, level.Id);
                         tx2.Commit();
                     }
                     catch (Exception ex)

@@ -149,7 +149,7 @@ namespace Gardanor.ViewModels
 
 		public void LoadFolders()
 		{
-			List<string> folders = _awsS3Service.ListTopLevelFoldersAsync();
+			List<string> folders = _awsS3Service.ListTopLevelFolders();
 			S3Folders = new ObservableCollection<string>(folders);
 		}
 

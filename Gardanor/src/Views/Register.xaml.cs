@@ -21,7 +21,7 @@ namespace Gardanor.Views
         /// Register expects the same LogInViewModel as Login. Enter starts its registration
         /// shortcut.
         /// </summary>
-        private void Window_KeyDown2(object sender, KeyEventArgs e)
+        private void Window_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
             {

@@ -99,11 +99,9 @@ namespace Gardanor
             {
                 // Starting state is gated buttons disabled and settings hidden, until the login
                 // events change them.
-                bool isLoggedInFalse = false;
-
                 foreach(var pushButton in pushButtons)
                 {
-                    pushButton.Enabled = isLoggedInFalse;
+                    pushButton.Enabled = false;
                     if (pushButton.Name == "cmdSettings") pushButton.Visible = false;
                 }
             }

@@ -97,8 +97,7 @@ namespace Gardanor.Services
                 Key = key
             };
 
-            var response = await _client.GetObjectMetadataAsync(request);
-            return response;
+            return await _client.GetObjectMetadataAsync(request);
         }
 
         /// <summary>
@@ -107,8 +106,6 @@ namespace Gardanor.Services
         /// </summary>
         public String GetInstalerMetadata(string bucketDirectory)
         {
-            var objects = new List<string>();
-
             try
             {
                 var request = new ListObjectsV2Request
@@ -439,14 +436,14 @@ namespace Gardanor.Services
         {
             try
             {
-                var response = await _client.GetObjectMetadataAsync(BUCKET_NAME, key);
+                await _client.GetObjectMetadataAsync(BUCKET_NAME, key);
                 return true;
             }
-            catch (AmazonS3Exception ex)
+            catch (AmazonS3Exception)
             {
                 return false;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -474,7 +471,7 @@ namespace Gardanor.Services
                 else
                     throw new Exception("Failed to copy image.");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
@@ -549,8 +546,7 @@ namespace Gardanor.Services
                 using (var stream = response.ResponseStream)
                 using (var reader = new StreamReader(stream))
                 {
-                    var content = reader.ReadToEnd();
-                    return content;
+                    return reader.ReadToEnd();
                 }
             }
             catch (AmazonS3Exception ex)
@@ -711,12 +707,6 @@ namespace Gardanor.Services
         {
             try
             {
-                var getObjectRequest = new GetObjectRequest
-                {
-                    BucketName = BUCKET_NAME,
-                    Key = keyName
-                };
-
                 var response = _client.GetObjectAsync(BUCKET_NAME, keyName).Result;
                 using (var stream = response.ResponseStream)
                 {

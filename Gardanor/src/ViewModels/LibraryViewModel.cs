@@ -61,7 +61,6 @@ namespace Gardanor.ViewModels
                     "Perforated track with one threaded rod",
                     "Perforated track with two threaded rod"
                 };
-        private bool _overrideAll = false;
 
         public Library View
         {
@@ -626,7 +625,7 @@ namespace Gardanor.ViewModels
             .Where(fs => fs.FamilyName == "Gardanor - " + SelectedMountingSystemName && fs.Name.Contains(SelectedMountingSystemSubTypeName))
             .ToList();
 
-            if (symbolToCopy.Any() != true)
+            if (!symbolToCopy.Any())
             {
                 sourceDoc.Close(false);
                 CustomMessageBox.Show("Specified fitting type not found in source project.",
@@ -751,10 +750,8 @@ namespace Gardanor.ViewModels
                     CopyPasteOptions options = new CopyPasteOptions();
                     options.SetDuplicateTypeNamesHandler(new UseExistingTypeHandler());
 
-                    ICollection<ElementId> copiedElements = new Collection<ElementId>();
-
                     tx.Start();
-                    copiedElements = ElementTransformUtils.CopyElements(
+                    ElementTransformUtils.CopyElements(
                         sourceDoc,
                         elementsToCopy,
                         Doc,
@@ -808,7 +805,7 @@ namespace Gardanor.ViewModels
                         tx2.Start();
                         // CableTray.Create needs a level id. A view with no level and a project
                         // with no levels would leave level null here.
-                        CableTray tray = CableTray.Create(Doc, targetTrayCurrentDoc.Id, pt1, pt2, level.Id);
+                        CableTray.Create(Doc, targetTrayCurrentDoc.Id, pt1, pt2, level.Id);
                         tx2.Commit();
                     }
                     catch (Exception ex)
@@ -1079,7 +1076,7 @@ namespace Gardanor.ViewModels
                         failCount++;
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     failCount++;
                 }
@@ -1161,8 +1158,7 @@ namespace Gardanor.ViewModels
             double availableWidth = View.ActualWidth;
             double itemWidth = 100; // width + Margin
 
-            int columns = (int)(availableWidth / itemWidth);
-            return columns;
+            return (int)(availableWidth / itemWidth);
         }
 
         public async Task<List<FamilyItem>> LoadFamilyItemsAsync(List<string> imageKeys)

@@ -4,7 +4,6 @@ using Gardanor.Model;
 using Gardanor.Services;
 using Gardanor.Views;
 using System;
-using System.CodeDom;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;

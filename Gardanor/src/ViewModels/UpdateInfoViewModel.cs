@@ -29,9 +29,6 @@ namespace Gardanor.ViewModels
 			}
 		}
 
-		private string latestVersion;
-		private bool test;
-
 		private UpdateInfo _view;
 		private BitmapImage _backgroundImage;
 		private BitmapImage _logoImage;
@@ -98,14 +95,10 @@ namespace Gardanor.ViewModels
 
 		protected override void Initialize()
 		{
-			test = false;
-
 			BackgroundImage = _awsS3Service.LoadImageFromS3("Images/BackgroundImageUpdateInfo.png", 580, 220);
 			LogoImage = _awsS3Service.LoadImageFromS3("Images/Gardanor_logo.png", 210, 70);
 
-			string newText = string.Empty;
-
-			newText = _awsS3Service.GetRtfFromS3("ReleaseNotes/ReleaseNotes.rtf");
+			string newText = _awsS3Service.GetRtfFromS3("ReleaseNotes/ReleaseNotes.rtf");
 
 			if (newText != null)
 			{
@@ -141,7 +134,7 @@ namespace Gardanor.ViewModels
 				_awsS3Service.DownloadFamilyFile("Instaler/Gardanor.msi", installerPath);
 
 				// Pokreće instalaciju
-				using System.Diagnostics.Process process = new System.Diagnostics.Process();
+				using Process process = new Process();
 				process.StartInfo.FileName = installerPath;
 				process.StartInfo.UseShellExecute = true;
 				process.Start();

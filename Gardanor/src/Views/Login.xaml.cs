@@ -21,7 +21,7 @@ namespace Gardanor.Views
         /// Enter starts login through the view model. Nothing happens when DataContext is not a
         /// LogInViewModel.
         /// </summary>
-        private async void Window_KeyDown(object sender, KeyEventArgs e)
+        private void Window_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
             {

@@ -133,13 +133,13 @@ namespace Gardanor.ViewModels
 			{
 				_awsS3Service.DownloadFamilyFile("Instaler/Gardanor.msi", installerPath);
 
-				// Pokreće instalaciju
+				// Runs the installer
 				using Process process = new Process();
 				process.StartInfo.FileName = installerPath;
 				process.StartInfo.UseShellExecute = true;
 				process.Start();
-				process.WaitForExit(); // Čeka da se instalacija završi
-				File.Delete(installerPath); // Briše instalacioni fajl
+				process.WaitForExit(); // Waits for the installation to finish
+				File.Delete(installerPath); // Deletes the installer file
 			}
 			catch (Exception ex)
 			{

@@ -215,15 +215,15 @@ namespace Gardanor.ViewModels
 
 			path = path.Trim();
 
-			// Ne sme da počne sa /
+			// Must not start with /
 			if (path.StartsWith("/"))
 				return false;
 
-			// Mora da se završi sa /
+			// Must end with /
 			if (!path.EndsWith("/"))
 				return false;
 
-			// Dozvoljeni karakteri (AWS S3 key rules)
+			// Allowed characters (AWS S3 key rules)
 			string pattern = @"^[a-zA-Z0-9!\-_.*'()/]+(/[a-zA-Z0-9!\-_.*'()/]+)*\/?$";
 
 			return Regex.IsMatch(path, pattern);
@@ -234,15 +234,15 @@ namespace Gardanor.ViewModels
 			SelectedImage = string.Empty;
 			SelectedImagePath = string.Empty;
 
-			// Konfigurišite OpenFileDialog za odabir fajla
+			// Set up the OpenFileDialog to pick a file
 			OpenFileDialog openFileDialog = new OpenFileDialog();
 			openFileDialog.Filter = "Image files (*.png;*.jpeg;*.jpg)|*.png;*.jpeg;*.jpg";
 			openFileDialog.Title = "Select Revit Family Image";
 
-			// Otvaranje dijaloga
+			// Open the dialog
 			if (openFileDialog.ShowDialog() == true)
 			{
-				// Postavljanje tekstualnog prikaza odabranog fajla
+				// Show the chosen file's name
 				SelectedImage = Path.GetFileName(openFileDialog.FileName);
 				SelectedImagePath = openFileDialog.FileName;
 			}
@@ -252,15 +252,15 @@ namespace Gardanor.ViewModels
 			SelectedFamily = string.Empty;
 			SelectedFamilyPath = string.Empty;
 
-			// Konfigurišite OpenFileDialog za odabir fajla
+			// Set up the OpenFileDialog to pick a file
 			OpenFileDialog openFileDialog = new OpenFileDialog();
 			openFileDialog.Filter = "Revit Family Files (*.rfa)|*.rfa";
 			openFileDialog.Title = "Select Revit Family";
 
-			// Otvaranje dijaloga
+			// Open the dialog
 			if (openFileDialog.ShowDialog() == true)
 			{
-				// Postavljanje putanje do odabranog fajla u TextBox
+				// Put the chosen file's path in the TextBox
 				SelectedFamily = Path.GetFileName(openFileDialog.FileName);
 				SelectedFamilyPath = openFileDialog.FileName;
 			}

@@ -10,10 +10,10 @@ namespace Gardanor.Tests
         [Fact]
         public void DownloadFamilyFile_WritesTheObjectToThePath()
         {
-            S3.Put("Library/T4/Fam/Fam.rfa", "family bytes");
+            S3.Put("Library/Download/Fam/Fam.rfa", "family bytes");
             var path = S3.TempPath("Fam.rfa");
 
-            new AwsS3Service().DownloadFamilyFile("Library/T4/Fam/Fam.rfa", path);
+            new AwsS3Service().DownloadFamilyFile("Library/Download/Fam/Fam.rfa", path);
 
             var text = File.ReadAllText(path);
             File.Delete(path);
@@ -44,10 +44,10 @@ namespace Gardanor.Tests
         {
             S3.Put("Images/NoImageIcon.png", "default image");
 
-            var key = new AwsS3Service().CopyDefaultImage("Images/NoImageIcon.png", "Library/T5Copy/G/G.png");
+            var key = new AwsS3Service().CopyDefaultImage("Images/NoImageIcon.png", "Library/Copy/G/G.png");
 
-            Assert.Equal("Library/T5Copy/G/G.png", key);
-            Assert.Equal(new[] { key }, S3.Keys("Library/T5Copy/"));
+            Assert.Equal("Library/Copy/G/G.png", key);
+            Assert.Equal(new[] { key }, S3.Keys("Library/Copy/"));
         }
 
         [Fact]

@@ -24,13 +24,13 @@ namespace Gardanor.Tests
         [Fact]
         public async Task LoadS3Folders_GiveTheLibraryTree()
         {
-            S3.Put("Library/T3Tree/Trays/Wide/W.rfa", "w");
-            S3.Put("Library/T3Tree/Mounts/M.rfa", "m");
+            S3.Put("Library/Tree/Trays/Wide/W.rfa", "w");
+            S3.Put("Library/Tree/Mounts/M.rfa", "m");
 
             // As LibraryViewModel.LoadS3BucketTree does before building the tree.
             var folders = (await new AwsS3Service().LoadS3Folders())
                 .Select(p => p.Replace("Library/", "").TrimEnd('/')).OrderBy(f => f).Distinct().ToList();
-            var top = FolderTreeHelper.BuildFolderTree(folders).ChildrenMap["T3Tree"];
+            var top = FolderTreeHelper.BuildFolderTree(folders).ChildrenMap["Tree"];
 
             Assert.Equal(new[] { "Mounts", "Trays" }, top.SubFolders.Select(f => f.Name));
             Assert.Equal("Wide", Assert.Single(top.ChildrenMap["Trays"].SubFolders).Name);
@@ -41,12 +41,12 @@ namespace Gardanor.Tests
         public async Task GetImages_ListsOnlyTheImagesOfTheFolder()
         {
             foreach (var name in new[] { "a.png", "b.jpg", "c.jpeg", "F.rfa" })
-                S3.Put("Library/T3Img/Trays/" + name, name);
-            S3.Put("Library/T3Img/TraysWide/d.png", "d");
+                S3.Put("Library/Images/Trays/" + name, name);
+            S3.Put("Library/Images/TraysWide/d.png", "d");
 
-            var keys = await new AwsS3Service().GetImages("Library/T3Img/Trays");
+            var keys = await new AwsS3Service().GetImages("Library/Images/Trays");
 
-            Assert.Equal(new[] { "Library/T3Img/Trays/a.png", "Library/T3Img/Trays/b.jpg", "Library/T3Img/Trays/c.jpeg" },
+            Assert.Equal(new[] { "Library/Images/Trays/a.png", "Library/Images/Trays/b.jpg", "Library/Images/Trays/c.jpeg" },
                 keys.OrderBy(k => k));
         }
     }

@@ -29,7 +29,7 @@ namespace Gardanor.Tests
         [Fact]
         public async Task AppendedUser_IsFoundWhateverTheCase_WithStandardRole()
         {
-            const string key = "GardanorUsersList/T1_users.txt";
+            const string key = "GardanorUsersList/login_users.txt";
             var s3 = new AwsS3Service();
             await s3.UploadTextFileAsync(key, "admin@example.com;Admin\n");
 
@@ -44,7 +44,7 @@ namespace Gardanor.Tests
         [Fact]
         public async Task MissingUserList_GivesFalseAndNull()
         {
-            const string key = "GardanorUsersList/T1_missing.txt";
+            const string key = "GardanorUsersList/login_missing.txt";
             var s3 = new AwsS3Service();
 
             Assert.False(await s3.CheckIfEmailExistsInS3Async(key, "ann@example.com"));

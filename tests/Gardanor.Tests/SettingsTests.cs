@@ -15,10 +15,10 @@ namespace Gardanor.Tests
             const string list = "admin@example.com;Admin\nann@example.com;Standard User";
             var s3 = new AwsS3Service();
 
-            await s3.UploadTextFileAsync("GardanorUsersList/T2_users.txt", list);
+            await s3.UploadTextFileAsync("GardanorUsersList/settings_users.txt", list);
 
-            Assert.Equal(list, await s3.DownloadTextFileAsync("GardanorUsersList/T2_users.txt"));
-            Assert.Null(await s3.DownloadTextFileAsync("GardanorUsersList/T2_missing.txt"));
+            Assert.Equal(list, await s3.DownloadTextFileAsync("GardanorUsersList/settings_users.txt"));
+            Assert.Null(await s3.DownloadTextFileAsync("GardanorUsersList/settings_missing.txt"));
         }
 
         [Fact]

@@ -13,7 +13,7 @@ namespace Gardanor.Services
     /// </summary>
     public class ConfigurationHelperService
     {
-        private static readonly string ConfigFilePath = "Gardanor.appsettings.json";
+        private static readonly string ConfigResourceName = "Gardanor.appsettings.json";
 
         public ConfigurationHelperService()
         {
@@ -27,10 +27,10 @@ namespace Gardanor.Services
         {
            
             var assembly = Assembly.GetExecutingAssembly();
-            using (Stream stream = assembly.GetManifestResourceStream(ConfigFilePath))
+            using (Stream stream = assembly.GetManifestResourceStream(ConfigResourceName))
             {
                 if (stream == null)
-                    throw new Exception($"Embedded resource not found: {ConfigFilePath}");
+                    throw new Exception($"Embedded resource not found: {ConfigResourceName}");
 
                 using (var reader = new StreamReader(stream))
                 {
